@@ -127,6 +127,10 @@ namespace Plugin.App.Wpf.ViewModels
                     try
                     {
                         var conf = new ReissConfiguration {Server = ServerUrl, Token = Token };
+                        if (IsRegistration(conf))
+                        {
+                            _configurationService.Save(conf);
+                        }
                     }
                     catch (Exception e)
                     {

@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace Plugin.App.Interfaces
+{
+    public interface IReissManaged
+    {
+        Task RunApp();
+
+        void StopApp();
+    }
+}
