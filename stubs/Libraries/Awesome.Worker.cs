@@ -23,7 +23,6 @@ namespace Awesome.Worker.Base
 
         public void Start()
         {
-            _timer?.Dispose();
             _timer = new Timer(_ => Elapsed(), null, _interval, _interval);
             _logger.Information("{Worker:l} started", _name);
         }

@@ -89,7 +89,6 @@ namespace Plugin.Sdk.Wpf.Views
             var view = (IViewFor)PluginContext.Container.Resolve(typeof(IViewFor<>).MakeGenericType(viewModel.GetType()));
             view.ViewModel = viewModel;
             Content = view;
-            screen.Router.NavigationStack.Add(viewModel);
         }
     }
 }
