@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
+using Clients.Reiss.Interfaces;
 using Clients.Reiss.Models;
 using LazyCache;
 using LazyCache.Providers;
@@ -92,16 +93,26 @@ namespace Plugin.Tests
                 {
                     settings.Save(new ReissConfiguration { Server = $"http://localhost:{port}", Token = token });
                     worker.Elapsed();
-
-                    var request = await reiss.GetContextAsync();
-                    var authorized = request.Request.Headers["Authorization"] == "Bearer RIGHT_TOKEN";
-                    request.Response.StatusCode = authorized ? 200 : 401;
-                    request.Response.Close();
+                    await Answer(reiss);
                 }
 
                 // the right token leaves the app running; the wrong one stops it and runs it again
                 Assert.Equal(new[] { true, false, true }, Runs(3));
+
+                // the settings screen checks the new settings, not the saved ones, before it saves them
+                var check = Sdk.Wpf.PluginContext.Container.Resolve<IReissClient>(new NamedParameter("configuration",
+                    new ReissConfiguration { Server = $"http://localhost:{port}", Token = "RIGHT_TOKEN" })).HealthCheck();
+                await Answer(reiss);
+                Assert.True(await check);
             }
+        }
+
+        private static async Task Answer(HttpListener reiss)
+        {
+            var request = await reiss.GetContextAsync();
+            var authorized = request.Request.Headers["Authorization"] == "Bearer RIGHT_TOKEN";
+            request.Response.StatusCode = authorized ? 200 : 401;
+            request.Response.Close();
         }
 
         private bool[] Runs(int count)

@@ -6,6 +6,7 @@ using Plugin.Sdk;
 using Plugin.Sdk.Interfaces;
 using Plugin.Sdk.Services;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
 using Clients.LocalChanel;
@@ -43,10 +44,11 @@ namespace Plugin
             builder.RegisterModule<PipeServiceModule>();
             builder.RegisterType<ReissManaged>().As<IReissManaged>().SingleInstance();
 
-            builder.Register(ctx => new ReissClient(
+            builder.Register((ctx, p) => new ReissClient(
                     ctx.Resolve<ILogger>(),
                     ctx.Resolve<RemoteConfigurationService<ReissConfiguration>>(),
-                    ctx.Resolve<IOperationService>().GetTerminalConfiguration()
+                    ctx.Resolve<IOperationService>().GetTerminalConfiguration(),
+                    p.OfType<NamedParameter>().FirstOrDefault(n => n.Name == "configuration")?.Value as ReissConfiguration
                 )).As<IReissClient>();
         }
 

@@ -36,26 +36,29 @@ namespace Clients.Reiss.Services
         private readonly ILogger _logger;
         private readonly RemoteConfigurationService<ReissConfiguration> _configurationService;
         private readonly GeneralTerminalInfo _terminalInfo;
+        private readonly ReissConfiguration _configuration;
 
         public ReissClient(
             ILogger logger,
             RemoteConfigurationService<ReissConfiguration> configurationService,
-            GeneralTerminalInfo terminalInfo)
+            GeneralTerminalInfo terminalInfo,
+            ReissConfiguration configuration = null)
         {
             _logger = logger;
             _configurationService = configurationService;
             _terminalInfo = terminalInfo;
+            _configuration = configuration;
         }
 
         public async Task<bool> HealthCheck()
         {
-            var configuration = _configurationService.Load();
+            var configuration = _configuration ?? _configurationService.Load();
             var url = $"{configuration.Server.TrimEnd('/')}/health?terminal={Uri.EscapeDataString(_terminalInfo.Name)}";
             try
             {
                 var request = new HttpRequestMessage(HttpMethod.Get, url);
                 request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", configuration.Token);
-                using (var response = await Http.SendAsync(request))
+                using (var response = await Http.SendAsync(request).ConfigureAwait(false))
                 {
                     if (response.IsSuccessStatusCode)
                     {

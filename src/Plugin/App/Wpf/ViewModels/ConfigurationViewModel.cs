@@ -127,10 +127,12 @@ namespace Plugin.App.Wpf.ViewModels
                     try
                     {
                         var conf = new ReissConfiguration {Server = ServerUrl, Token = Token };
-                        if (IsRegistration(conf))
+                        if (!IsRegistration(conf))
                         {
-                            _configurationService.Save(conf);
+                            throw new InvalidOperationException("Reiss не принял новые настройки");
                         }
+
+                        _configurationService.Save(conf);
                     }
                     catch (Exception e)
                     {
@@ -148,11 +150,9 @@ namespace Plugin.App.Wpf.ViewModels
         private bool IsRegistration(ReissConfiguration conf)
         {
             //  Проверка регистрации
-            PluginContext.Container.Resolve<IReissClient>(
+            return PluginContext.Container.Resolve<IReissClient>(
                 new NamedParameter("configuration", conf)
-            );
-
-            return true;
+            ).HealthCheck().Result;
         }
 
         private void Close()
